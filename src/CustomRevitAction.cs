@@ -36,8 +36,7 @@ namespace CustomRevitInstaller2024
         /// <param name="stateSaver">The state saver.</param>
         public override void Install(IDictionary stateSaver)
         {
-            // Every exception is caught here and shown in a message box, so Install never rethrows
-            // and setup carries on after a failure.
+            // Every exception is shown in a message box and rethrown, so setup fails and rolls back.
             try
             {
                 // Always call the base first
@@ -70,6 +69,11 @@ namespace CustomRevitInstaller2024
                     }
                 }
 
+                if (addInFolder == "")
+                {
+                    throw new InstallException(revitVersion + " is not installed.");
+                }
+
                 // Create the full name for the manifest file then save the add-in manifest
                 addindDllFile = new FileInfo(addInFolder + @"\" + manifestName);
                 // The manifest is written with a freshly generated add-in id on every install.
@@ -80,6 +84,7 @@ namespace CustomRevitInstaller2024
             catch (Exception ex)
             {
                 MessageBox.Show(string.Format("Error performing installer tasks: {0}", ex.Message));
+                throw;
             }
         }
 
@@ -117,14 +122,15 @@ namespace CustomRevitInstaller2024
                 }
 
                 // The base uninstall runs only after the manifest is gone. Because it sits inside
-                // the try, its own exceptions also end up in the message box instead of
-                // propagating.
+                // the try, its own exceptions are also shown in the message box before they
+                // propagate.
                 base.Uninstall(savedState);
 
             }
             catch (Exception ex)
             {
                 MessageBox.Show(string.Format("Error performing uninstaller task: {0}", ex.Message));
+                throw;
             }
         }
 
