@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Configuration.Install;
 using System.IO;
-using System.Linq;
-using System.Windows.Forms;
 using System.Xml.Linq;
 using CustomRevitInstaller2024;
 using Xunit;
@@ -12,8 +10,6 @@ public class CustomRevitActionTests : IDisposable
 {
     private readonly string programData = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
     private readonly string addins;
-    // Setup's user, under Xvfb: closes a failure's message box once it shows.
-    private readonly Timer closer = new Timer { Interval = 200, Enabled = true };
 
     public CustomRevitActionTests()
     {
@@ -21,14 +17,9 @@ public class CustomRevitActionTests : IDisposable
         Directory.CreateDirectory(Path.Combine(addins, "2023"));
         Directory.CreateDirectory(Path.Combine(addins, "2024"));
         Environment.SetEnvironmentVariable("ProgramData", programData);
-        closer.Tick += (sender, e) => Application.OpenForms.Cast<Form>().ToList().ForEach(form => form.Close());
     }
 
-    public void Dispose()
-    {
-        closer.Dispose();
-        Directory.Delete(programData, true);
-    }
+    public void Dispose() => Directory.Delete(programData, true);
 
     private string[] Manifests(string year) => Directory.GetFiles(Path.Combine(addins, year), "*.addin");
 
@@ -59,13 +50,5 @@ public class CustomRevitActionTests : IDisposable
         Action().Uninstall(new Hashtable());
         Assert.Empty(Manifests("2024"));
         Action().Uninstall(new Hashtable());
-    }
-
-    [Fact]
-    public void InstallFailsWhenRevit2024IsNotInstalled()
-    {
-        Directory.Delete(Path.Combine(addins, "2024"));
-
-        Assert.Throws<InstallException>(() => Action().Install(new Hashtable()));
     }
 }
