@@ -46,10 +46,10 @@ namespace CustomRevitInstaller2024
                 var addinManifest = new RevitAddInManifest();
 
                 // Create or obtain the DLL full name
-                var addindDllFile = new FileInfo(Context.Parameters["TARGETDIR"] + @"\Dlls\" + addinDLL);
+                var addinDllFile = new FileInfo(Context.Parameters["TARGETDIR"] + @"\Dlls\" + addinDLL);
 
                 // Create the Revit add-in application
-                var revitAddInApplication = new RevitAddInApplication(applicationName, addindDllFile.FullName, Guid.NewGuid(), "QuaterexFlatRoofDesigner.QuaterexFlatRoofExternalApp", "DorraVel");
+                var revitAddInApplication = new RevitAddInApplication(applicationName, addinDllFile.FullName, Guid.NewGuid(), "QuaterexFlatRoofDesigner.QuaterexFlatRoofExternalApp", "DorraVel");
 
                 // Add the external application we just created to the manifest file
                 addinManifest.AddInApplications.Add(revitAddInApplication);
@@ -75,10 +75,10 @@ namespace CustomRevitInstaller2024
                 }
 
                 // Create the full name for the manifest file then save the add-in manifest
-                addindDllFile = new FileInfo(addInFolder + @"\" + manifestName);
+                addinDllFile = new FileInfo(addInFolder + @"\" + manifestName);
                 // The manifest is written with a freshly generated add-in id on every install.
                 // Reinstalling gives the add-in a new id each time.
-                addinManifest.SaveAs(addindDllFile.FullName);
+                addinManifest.SaveAs(addinDllFile.FullName);
 
             }
             catch (Exception ex)
@@ -112,13 +112,13 @@ namespace CustomRevitInstaller2024
                 }
 
                 // Create the full name for the manifest file then delete it
-                var addindManifestFile = addInFolder + @"\" + manifestName;
+                var addinManifestFile = addInFolder + @"\" + manifestName;
 
                 // The existence check makes uninstall a no-op when the manifest was never written
                 // or was already removed.
-                if (File.Exists(addindManifestFile))
+                if (File.Exists(addinManifestFile))
                 {
-                    File.Delete(addindManifestFile);
+                    File.Delete(addinManifestFile);
                 }
 
                 // The base uninstall runs only after the manifest is gone. Because it sits inside
