@@ -75,10 +75,10 @@ namespace CustomRevitInstaller2024
                 }
 
                 // Create the full name for the manifest file then save the add-in manifest
-                addinDllFile = new FileInfo(addInFolder + @"\" + manifestName);
+                var addinManifestFile = new FileInfo(addInFolder + @"\" + manifestName);
                 // The manifest is written with a freshly generated add-in id on every install.
                 // Reinstalling gives the add-in a new id each time.
-                addinManifest.SaveAs(addinDllFile.FullName);
+                addinManifest.SaveAs(addinManifestFile.FullName);
 
             }
             catch (Exception ex)
